@@ -18,7 +18,7 @@ public class EnemyController : MonoBehaviour
     void Start()
     {
         enemyRb = GetComponent<Rigidbody2D>();
-        explosionPool = FindObjectOfType<PlayerController>().getExplosionPooler();
+        explosionPool = FindObjectOfType<PlayerController>(true).getExplosionPooler();
         gameManager = FindObjectOfType<GameManager>();
         audioManager = FindObjectOfType<AudioManager>();
         shotCount = 0;
