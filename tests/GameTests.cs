@@ -81,9 +81,10 @@ public abstract class Play
         }
     }
 
+    // Clears each batch until the given wave (from 0) has begun; bounded, so a broken wave rule fails.
     protected static void ReachWave(int wave)
     {
-        while (Find<EnemyGenerator>().getWaveCount() < wave)
+        for (int batch = 0; batch < 60 && Find<EnemyGenerator>().getWaveCount() < wave; batch++)
         {
             Run("wait 3");
             ClearField();
@@ -308,7 +309,10 @@ public class EnemyTests : Play
     public void LevelTwoEnemiesFromWaveSevenTakeTwoHitsForFifteen()
     {
         Open("Game");
+        ReachWave(6);
+        Run("wait 3");
         Assert.Equal(0, Enemies("enemy2"));
+        ClearField();
         ReachWave(7);
         Run("wait 3");
         Assert.Equal(8, Enemies("enemy"));
