@@ -374,6 +374,8 @@ namespace UnityEngine
             {
                 Load(pendingScene);
             }
+            // What became active this frame, or was loaded, is started before the next input.
+            StartFresh();
         }
 
         // Awake then Start for behaviours of active objects not yet started.
@@ -401,10 +403,9 @@ namespace UnityEngine
             info?.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, null, null);
         }
 
-        // The physics engine's report that two objects touched; as in the engine, Start comes first.
+        // The physics engine's report that two objects touched.
         public static void Contact(GameObject a, GameObject b)
         {
-            StartFresh();
             Collider2D first = a.GetComponent<Collider2D>();
             Collider2D second = b.GetComponent<Collider2D>();
             bool firstActive = a.activeInHierarchy;
