@@ -41,7 +41,6 @@ public static class Scenes
         PlayerController player = Body("Player", "player", false, true).AddComponent<PlayerController>();
         player.transform.position = new Vector3(0f, -4f);
         player.speed = 5f;
-        player.missilePrefab = missile;
         player.damagedPlayer = Clip(Make("DamagedPlayer", active: false), "PlayerDamageAnimation", 0.4f, self => player.setActivate(true));
         player.playerDefaultTransform = Make("PlayerDefaultPosition", y: -4f).transform;
         player.missilePool = Pool("MissilePool", missile, 10);
