@@ -83,11 +83,13 @@ public class EnemyController : MonoBehaviour
     {
         if (other.gameObject.tag == "GameBorders")
         {
+            shotCount = 0;
             gameObject.SetActive(false);
             explode(gameObject.transform.position);
         }
         else if (other.gameObject.tag == "player" || other.gameObject.tag == "BaseBorder")
         {
+            shotCount = 0;
             gameObject.SetActive(false);
             explode(gameObject.transform.position);
             audioManager.Play("EnemyDeathSound");

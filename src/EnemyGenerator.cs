@@ -52,8 +52,9 @@ public class EnemyGenerator : MonoBehaviour
             cooldownTimer = spawningCooldownDuration;
         }
 
-        // Announce the next wave, shown 1-based, only once no active EnemyController is left.
-        if(newWave && FindObjectsOfType<EnemyController>().Length == 0)
+        // Announce the next wave, shown 1-based, only once no active EnemyController is left and the
+        // player is alive; spawning then pauses for 5 seconds.
+        if(newWave && !gameManager.getIsPlayerDead() && FindObjectsOfType<EnemyController>().Length == 0)
         {
             newWave = false;
             gameManager.showWaveText(waveCount + 1);
@@ -173,7 +174,9 @@ public class EnemyGenerator : MonoBehaviour
 
     private IEnumerator waitFor(float waitTime)
     {
+        stopEnemySpawning(true);
         yield return new WaitForSeconds(waitTime);
+        stopEnemySpawning(false);
     }
 
     private void checkSpawnedEnemyNumber(int count)

@@ -142,7 +142,11 @@ public class PowerUpManager : MonoBehaviour {
 		isAnyPowerUpActive = false;
 		isPlayerHasActivePower = false;
 
+		if(powerUpIndicatorActive) {
+			deactivatePowerUpIndicator(indicatorType);
+		}
 		powerUpIndicatorActive = false;
+		StopAllCoroutines();
 		isCoroutineStarted = false;
 		if(waitForSeconds == null) {
 			waitForSeconds = new WaitForSeconds(1.2f);

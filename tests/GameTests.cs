@@ -67,7 +67,7 @@ public abstract class Play
 
     protected static string Die()
     {
-        Run("hit player enemy", "wait 0.5", "hit player enemy", "wait 0.5", "hit player enemy", "wait 0.5");
+        Run("wait 5.1", "hit player enemy", "wait 0.5", "hit player enemy", "wait 0.5", "hit player enemy", "wait 0.5");
         return Run("hit player enemy");
     }
 
@@ -212,14 +212,14 @@ public class PlayerTests : Play
     public void FourthHitOpensDeathMenuWithBestScore()
     {
         Open("Game");
-        Run("touch", "hit playerFire enemy");
+        Run("wait 5.1", "touch", "hit playerFire enemy");
         string hurt = Run("hit player enemy");
         Assert.Contains("DamagedPlayer", hurt);
         Assert.Contains("Life x2", hurt);
         Assert.DoesNotContain("ship", hurt);
         Assert.Contains("ship", Run("wait 0.5"));
         Run("hit player enemy", "wait 0.5", "hit player enemy", "wait 0.5");
-        Assert.Contains("WaveText", Run("wait 0"));
+        Find<GameManager>().showWaveText(2);
         string death = Run("hit player enemy");
         Assert.Contains("DeathScore \"Your Score\\n10\" | HighestScore \"10\"", death);
         Assert.Equal(10, PlayerPrefs.GetInt("highestScore", 0));
@@ -241,17 +241,17 @@ public class PlayerTests : Play
     public void RestartResetsGameAndEveryThirdShowsAd()
     {
         PowerUpManager manager = OpenWithPickup(0);
-        Run("wait 0.5", "hit player DoubleFire", "touch", "hit playerFire enemy", "tilt 1", "wait 0.5", "tilt 0", "release");
+        Run("wait 5.1", "hit player DoubleFire", "touch", "hit playerFire enemy", "tilt 1", "wait 0.5", "tilt 0", "release");
         manager.doubleFireProb = 0f;
         Die();
         int ads = Advertisement.shown;
         string screen = Run("click DeathPanel restartGame");
         Assert.DoesNotContain("DeathPanel", screen);
-        Assert.Contains("Life x3 | Score \"SCORE: 0\" | HealthBar | WaveText \"Wave 1\"", screen);
+        Assert.Contains("Player | Life x3 | Score \"SCORE: 0\" | HealthBar | WaveText \"Wave 1\"", screen);
         Assert.EndsWith("ship x=0.00", screen);
-        Assert.Equal(10, Count<EnemyController>());
         Assert.Equal(0, Count<PowerUpController>());
-        Run("hit playerFire MissileBorder", "touch");
+        Run("wait 5.1", "hit playerFire MissileBorder", "touch");
+        Assert.Equal(10, Count<EnemyController>());
         Assert.Equal(new[] { 0f }, MissilesX());
         Die();
         Run("click DeathPanel restartGame");
@@ -277,10 +277,10 @@ public class EnemyTests : Play
     public void WavesGrowByFiveInBatchesOfTen()
     {
         Assert.Contains("WaveText \"Wave 1\"", Open("Game"));
-        Assert.Equal(new[] { 10, 20, 30, 30 }, new[] { "wait 0", "wait 2.5", "wait 3", "wait 3" }.Select(command => { Run(command); return Count<EnemyController>(); }));
+        Assert.Equal(new[] { 0, 10, 20, 30, 30 }, new[] { "wait 4.9", "wait 0.2", "wait 3", "wait 3", "wait 3" }.Select(command => { Run(command); return Count<EnemyController>(); }));
         ClearField();
         Assert.Contains("WaveText \"Wave 2\"", Run("wait 0"));
-        Assert.Equal(new[] { 10, 20, 30, 35, 35 }, new[] { "wait 0", "wait 3.1", "wait 3", "wait 3", "wait 3" }.Select(command => { Run(command); return Count<EnemyController>(); }));
+        Assert.Equal(new[] { 0, 10, 20, 30, 35, 35 }, new[] { "wait 4.9", "wait 0.2", "wait 3", "wait 3", "wait 3", "wait 3" }.Select(command => { Run(command); return Count<EnemyController>(); }));
         Assert.DoesNotContain("WaveText", Run("wait 0"));
     }
 
@@ -288,7 +288,7 @@ public class EnemyTests : Play
     public void ShotEnemyScoresTenWithExplosion()
     {
         Open("Game");
-        string screen = Run("touch", "hit playerFire enemy");
+        string screen = Run("wait 5.1", "touch", "hit playerFire enemy");
         Assert.Contains("Score \"SCORE: 10\"", screen);
         Assert.Contains("Explosion", screen);
         Assert.Equal(9, Count<EnemyController>());
@@ -300,7 +300,7 @@ public class EnemyTests : Play
     public void BordersRemoveEnemiesWithoutScore()
     {
         Open("Game");
-        string screen = Run("hit enemy GameBorders", "hit enemy BaseBorder");
+        string screen = Run("wait 5.1", "hit enemy GameBorders", "hit enemy BaseBorder");
         Assert.Equal(8, Count<EnemyController>());
         Assert.Contains("Score \"SCORE: 0\"", screen);
     }
@@ -310,16 +310,22 @@ public class EnemyTests : Play
     {
         Open("Game");
         ReachWave(6);
-        Run("wait 3");
+        Run("wait 5.1");
         Assert.Equal(0, Enemies("enemy2"));
         ClearField();
         ReachWave(7);
-        Run("wait 3");
+        Run("wait 5.1");
         Assert.Equal(8, Enemies("enemy"));
         Assert.Equal(2, Enemies("enemy2"));
         Assert.Contains("Score \"SCORE: 0\"", Run("touch", "hit playerFire enemy2"));
         Assert.Equal(2, Enemies("enemy2"));
         Assert.Contains("Score \"SCORE: 15\"", Run("hit playerFire enemy2"));
+        Assert.Equal(1, Enemies("enemy2"));
+        // One hit, then the game border: the reused enemy still takes two hits.
+        Run("hit playerFire enemy2", "hit enemy2 GameBorders");
+        ClearField();
+        Run("wait 3");
+        Assert.Contains("Score \"SCORE: 30\"", Run("hit playerFire enemy2 3"));
         Assert.Equal(1, Enemies("enemy2"));
     }
 }

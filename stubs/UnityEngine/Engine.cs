@@ -130,6 +130,11 @@ namespace UnityEngine
                 Engine.routines.Add((this, routine, Time.time + wait));
             }
         }
+
+        public void StopAllCoroutines()
+        {
+            Engine.routines.RemoveAll(entry => entry.owner == this);
+        }
     }
 
     public class Transform : Component
