@@ -18,14 +18,14 @@ public class EnemyGenerator : MonoBehaviour
     public int spawnCount = 10;
     private float cooldownTimer = 2f;
     private bool newWave = true;
-    private int numOfspawnedEnemyAtStart = 30;
+    private int numOfSpawnedEnemyAtStart = 30;
     private bool stopSpawning;
     private int numOfSpawnedEnemy;
     private int waveCount;
     private int numOfEnemyOfWave;
-    private bool flag = true;
-    private int size;
-    private bool state;
+    private bool isFirstSpawnOfGame = true;
+    private int numOfLevelTwoEnemy;
+    private bool spawnLevelTwoEnemies;
 
 
     // Start is called before the first frame update
@@ -33,8 +33,8 @@ public class EnemyGenerator : MonoBehaviour
     {
         enemyList = new List<GameObject>();
         setVariableSettingsForNewGame();
-        flag = true;
-        state = false;
+        isFirstSpawnOfGame = true;
+        spawnLevelTwoEnemies = false;
     }
 
     // Update is called once per frame
@@ -91,31 +91,31 @@ public class EnemyGenerator : MonoBehaviour
         }
 
         
-        // flag is set only on start and restart, so state is decided once per game from waveCount,
-        // which is then 0, making 0 % 7 == 0 true.
-        if (flag)
+        // isFirstSpawnOfGame is set only on start and restart, so spawnLevelTwoEnemies is decided
+        // once per game from waveCount, which is then 0, making 0 % 7 == 0 true.
+        if (isFirstSpawnOfGame)
         {
             if (waveCount % 7 == 0)
             {
-                state = true;
+                spawnLevelTwoEnemies = true;
             }
             else
             {
-                state = false;
+                spawnLevelTwoEnemies = false;
             }
-            flag = false;
+            isFirstSpawnOfGame = false;
         }
 
-        if (state)
+        if (spawnLevelTwoEnemies)
         {
             // Integer division makes the level-2 share step up every 7 waves: waves 0–6 give 0,
             // waves 7–13 give 10 · 0.2 = 2 of 10.
-            size = (int)((spawnCount) * (0.2 * (waveCount / 7)));
+            numOfLevelTwoEnemy = (int)((spawnCount) * (0.2 * (waveCount / 7)));
 
-            for (int i = 0; i < size; i++)
+            for (int i = 0; i < numOfLevelTwoEnemy; i++)
             {
-                // The first size regular enemies go back inactive and are replaced by level-2
-                // ones.
+                // The first numOfLevelTwoEnemy regular enemies go back inactive and are replaced by
+                // level-2 ones.
                 enemyList[i].SetActive(false);
                 enemyList[i] = enemyLvl2Pool.GetPooledObject();
                 enemyList[i].SetActive(true);
@@ -147,9 +147,9 @@ public class EnemyGenerator : MonoBehaviour
     {
         stopEnemySpawning(true);
 
-        EnemyController[] test = FindObjectsOfType<EnemyController>();
+        EnemyController[] enemies = FindObjectsOfType<EnemyController>();
 
-        foreach(EnemyController controller in test)
+        foreach(EnemyController controller in enemies)
         {
             controller.resetShotCount();
             controller.gameObject.SetActive(false);
@@ -160,8 +160,8 @@ public class EnemyGenerator : MonoBehaviour
 
     public void setGameSettingsForRestart()
     {
-        flag = true;
-        state = false;
+        isFirstSpawnOfGame = true;
+        spawnLevelTwoEnemies = false;
         stopEnemySpawning(false);
         setVariableSettingsForNewGame();
     }
@@ -169,7 +169,7 @@ public class EnemyGenerator : MonoBehaviour
     private void beginNewWave()
     {
         numOfSpawnedEnemy = 0;
-        numOfEnemyOfWave = numOfspawnedEnemyAtStart + waveCount * 5;
+        numOfEnemyOfWave = numOfSpawnedEnemyAtStart + waveCount * 5;
     }
 
     private IEnumerator waitFor(float waitTime)
