@@ -5,7 +5,7 @@ using UnityEngine.Rendering;
 public class GameStartController : MonoBehaviour
 {
     public Button[] menuButtons;
-    private bool flag = true;
+    private bool waitingForSplash = true;
 
     // Start is called before the first frame update
     void Start()
@@ -17,13 +17,13 @@ public class GameStartController : MonoBehaviour
     void Update()
     {
         // Menu buttons become usable only after the splash screen finishes, and this runs once.
-        if (flag && SplashScreen.isFinished)
+        if (waitingForSplash && SplashScreen.isFinished)
         {
             foreach(Button button in menuButtons)
             {
                 button.interactable = true;
             }
-            flag = false;
+            waitingForSplash = false;
         }
     }
 }
