@@ -14,9 +14,9 @@ public class ObjectPooler : MonoBehaviour {
     void Start() {
         pooledObjects = new List<GameObject>();
         for(int index = 0; index < pooledAmount; index += 1) {
-            GameObject gameObject = (GameObject) Instantiate(pooledObjcet);
-            gameObject.SetActive(false);
-            pooledObjects.Add(gameObject);
+            GameObject newObject = (GameObject) Instantiate(pooledObjcet);
+            newObject.SetActive(false);
+            pooledObjects.Add(newObject);
         }
     }
 
@@ -30,9 +30,9 @@ public class ObjectPooler : MonoBehaviour {
                 return pooledObjects[index];
             }
         }
-        GameObject gameObject = (GameObject) Instantiate(pooledObjcet);
-        gameObject.SetActive(false);
-        pooledObjects.Add(gameObject);
-        return gameObject;
+        GameObject newObject = (GameObject) Instantiate(pooledObjcet);
+        newObject.SetActive(false);
+        pooledObjects.Add(newObject);
+        return newObject;
     }
 }
