@@ -17,7 +17,7 @@ public class MainMenuController : MonoBehaviour
     {
         audioManager = FindObjectOfType<AudioManager>();
         // A stored 1 means sound on; a missing key counts as on.
-        soundState = PlayerPrefs.GetInt("sound", 1) == 1 ? true : false;
+        soundState = PlayerPrefs.GetInt("sound", 1) == 1;
         changeSoundButtonImage(PlayerPrefs.GetInt("sound", 1));
         leaderboardsController = FindObjectOfType<LeaderboardsController>();
         // The stored best score is reported to the leaderboard each time the main menu starts.
@@ -43,7 +43,7 @@ public class MainMenuController : MonoBehaviour
     public void sound()
     {
         // Flip the stored state, not the field, before updating the button.
-        soundState = PlayerPrefs.GetInt("sound", 1) == 1 ? true : false;
+        soundState = PlayerPrefs.GetInt("sound", 1) == 1;
         soundState = !soundState;
         state = soundState ? 1 : 0;
         changeSoundButtonImage(state);
